@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AudioPlay : MonoBehaviour {
+
+	public void Play () {
+		GetComponent<AudioSource>().Play();
+	}
+}
