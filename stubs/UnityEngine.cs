@@ -202,7 +202,7 @@ namespace UnityEngine {
 
 		public AudioClip GetAudioClip (bool threeD, bool stream) {
 			File.ReadAllBytes(url);
-			return new AudioClip { loadState = AudioDataLoadState.Loaded };
+			return new AudioClip { name = url, loadState = AudioDataLoadState.Loaded };
 		}
 	}
 
