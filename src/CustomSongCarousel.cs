@@ -31,6 +31,7 @@ public class CustomSongCarousel : MonoBehaviour {
 	public string path = "./";
 
 	void Start () {
+		mainMenu = GetComponent<MainMenuScreen>();
 		StartCoroutine ("PrepareSongs");
 	}
 
@@ -41,7 +42,7 @@ public class CustomSongCarousel : MonoBehaviour {
 	IEnumerator PrepareSongs()
 	{
 		var dir = new DirectoryInfo(path);
-		if(dir.GetFiles ().Length != 0)
+		if(dir.GetFiles ("*.ogg").Length != 0)
 		{
 
 			FileInfo[] songs = dir.GetFiles ();
@@ -89,7 +90,6 @@ public class CustomSongCarousel : MonoBehaviour {
 			// selected and laid out.
 			yield return new WaitForEndOfFrame();
 			GameObject.Find("EventSystem").GetComponent<EventSystem>().SetSelectedGameObject(songContainer.GetChild(0).gameObject);
-			mainMenu = GetComponent<MainMenuScreen>();
 			for(int i = 0; i<songContainer.childCount;i++)
 			{
 				// Rows are spaced 192 units apart; FixedUpdate scrolls the container by the same
@@ -154,9 +154,8 @@ public class CustomSongCarousel : MonoBehaviour {
 
 	public void Deactivate()
 	{
-
-		// Assumes at least one song; an empty container throws here.
-		songContainer.GetChild(actualSong).GetComponent<SongDescriptor>().StopPreview();
+		if(songContainer.transform.childCount!=0)
+			songContainer.GetChild(actualSong).GetComponent<SongDescriptor>().StopPreview();
 		scaler.open = false;
 		GameObject.Find("MainMenuMusic").GetComponent<MainMenuMusic>().volumeTarget = 1;
 		enabled = false;
