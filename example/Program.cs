@@ -44,9 +44,10 @@ public class MenuScene {
 		menu.eventSystem = Make<EventSystem>("EventSystem");
 		menu.scaler = Make<Scaler>("Menu");
 		menu.scaler.open = true;
-		foreach (var button in new[] { "ClassicMode", "CustomMode", "EndlessMode", "Options", "Quit" })
+		var buttons = new[] { "ClassicMode", "CustomMode", "EndlessMode", "Options", "Quit" };
+		foreach (var button in buttons)
 			Make(button, menu.scaler);
-		var descriptions = new[] { "ClassicMode", "CustomMode", "EndlessMode", "Options", "Quit" }.Select(button => Make(button + "Description", menu.scaler)).ToArray();
+		var descriptions = buttons.Select(button => Make(button + "Description", menu.scaler)).ToArray();
 		foreach (var description in descriptions)
 			description.SetActive(false);
 		menu.classicModeDescription = descriptions[0];
