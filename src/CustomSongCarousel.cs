@@ -148,7 +148,7 @@ public class CustomSongCarousel : MonoBehaviour {
 			albumImage.sprite = songContainer.GetChild(actualSong).GetComponent<SongDescriptor>().sprite;
 			albumImage.transform.localScale = new Vector3(0,0,0);
 		}
-		if(transform.childCount != 0)
+		if(songContainer.transform.childCount != 0)
 			GameObject.Find("EventSystem").GetComponent<EventSystem>().SetSelectedGameObject(songContainer.GetChild(actualSong).gameObject);
 	}
 

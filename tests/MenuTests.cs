@@ -103,6 +103,7 @@ public class MenuTests {
 		Assert.Contains("open: Menu | description: OptionsDescription | selected: Options |", line);
 		Assert.Contains("playing:  |", line);
 		Assert.Contains("music: 1 | sounds: Deny,Change |", line);
+		Assert.Contains("selected: Row(Clone) |", scene.Do("click CustomMode"));
 	}
 
 	[Fact]
