@@ -112,6 +112,8 @@ public class CustomSongCarousel : MonoBehaviour {
 	/// </summary>
 	System.Collections.IEnumerator LoadDefinitiveSong()
 	{
+		// Disabled at once, so that no input starts a second launch or changes the song during the fade.
+		enabled = false;
 		songContainer.GetChild(actualSong).GetComponent<SongDescriptor>().enabled = false;
 		songContainer.GetChild(actualSong).GetComponent<SongDescriptor>().audioSource.volume = 0;
 		fadeIn.status = FadeIn.Status.FadeIn;
@@ -128,7 +130,6 @@ public class CustomSongCarousel : MonoBehaviour {
 		levelHolder.GetComponent<CustomSongLevel>().savegameString = songContainer.GetChild(actualSong).GetComponent<SongDescriptor>().customSaveString;
 		DontDestroyOnLoad(levelHolder);
 		 
-		enabled = false;
 		Application.LoadLevel("StandardMode");
 	}
 

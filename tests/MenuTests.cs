@@ -112,6 +112,7 @@ public class MenuTests {
 		scene.Do("down");
 		var row = Row(scene, 1);
 		var line = scene.Do("space");
+		scene.Do("submit");
 		Assert.Contains("fade: FadeIn |", line);
 		Assert.Contains("level:  |", line);
 		Assert.Equal((0f, false), (row.audioSource.volume, row.enabled));
