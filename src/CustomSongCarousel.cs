@@ -42,14 +42,16 @@ public class CustomSongCarousel : MonoBehaviour {
 	IEnumerator PrepareSongs()
 	{
 		var dir = new DirectoryInfo(path);
-		if(dir.GetFiles ("*.ogg").Length != 0)
+		if(dir.GetFiles ().Length != 0)
 		{
 
 			FileInfo[] songs = dir.GetFiles ();
 
 			foreach(FileInfo file in songs)
 			{
-				if(file.Extension == ".ogg")
+				// Only a name with three '@' fields and an integer after '#' becomes a row.
+				if(file.Extension == ".ogg" && file.Name.Split('@').Length > 2 && file.Name.Split('#').Length > 1
+					&& int.TryParse(file.Name.Split('#')[1].Replace(".ogg", ""), out int audioClipPoint))
 				{
 					var newCustomSongDescriptor = Instantiate(customSongDescriptor).GetComponent<SongDescriptor>();
 					var www = new WWW(file.FullName);
@@ -69,17 +71,15 @@ public class CustomSongCarousel : MonoBehaviour {
 				        Sprite s = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(tex.width/2, tex.height/2));
 				        newCustomSongDescriptor.sprite = s;
 					}
-					// Names are split on '@' into three fields, the last ending before '#'; a name
-					// with fewer than two '@' throws on the index and stops the whole scan.
+					// Names are split on '@' into three fields, the last ending before '#'.
 					var metadata = file.Name.Split('@');
 						
 					// The full path overwrites the short name set earlier, because
 					// LoadDefinitiveSong later reopens the file from this name.
 					clip.name = file.FullName;
 					newCustomSongDescriptor.SyncCustomSong(metadata[0],metadata[1],metadata[2].Split('#')[0]);
-					// The number between '#' and ".ogg" is parsed as the audio point; a name with
-					// no '#' or a non-integer there throws.
-					newCustomSongDescriptor.audioClipPoint = int.Parse(file.Name.Split('#')[1].Replace(".ogg", ""));
+					// The number between '#' and ".ogg" is the audio point.
+					newCustomSongDescriptor.audioClipPoint = audioClipPoint;
 					newCustomSongDescriptor.transform.SetParent(customSongContainer);
 					newCustomSongDescriptor.transform.localScale = new Vector3(1,1,1);
 				}
@@ -89,6 +89,8 @@ public class CustomSongCarousel : MonoBehaviour {
 			// Waiting one frame lets the parented descriptors register as children before they are
 			// selected and laid out.
 			yield return new WaitForEndOfFrame();
+			if(songContainer.childCount == 0)
+				yield break;
 			GameObject.Find("EventSystem").GetComponent<EventSystem>().SetSelectedGameObject(songContainer.GetChild(0).gameObject);
 			for(int i = 0; i<songContainer.childCount;i++)
 			{

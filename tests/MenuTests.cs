@@ -16,9 +16,9 @@ public class MenuTests {
 		return new MenuScene(songs);
 	}
 
-	// Custom mode opened on three songs, Bo's with an 8x6 cover; the rows follow the folder's order.
-	MenuScene Custom () {
-		var scene = Scene("Ann@First@Easy#12.ogg", "Bo@Second@Hard#30.ogg", "Cy@Third@Normal#5.ogg");
+	// Custom mode opened on three songs, Bo's with an 8x6 cover, and the other files given; the rows follow the folder's order.
+	MenuScene Custom (params string[] others) {
+		var scene = Scene(new[] { "Ann@First@Easy#12.ogg", "Bo@Second@Hard#30.ogg", "Cy@Third@Normal#5.ogg" }.Concat(others).ToArray());
 		File.Copy("cover.jpg", Path.Combine(songs, "Bo@Second@Hard#30.jpg"));
 		Assert.Contains("music: 0 |", scene.Do("click CustomMode"));
 		return scene;
@@ -65,7 +65,7 @@ public class MenuTests {
 
 	[Fact]
 	public void ScanMakesARowOfEachSongAndPreviewsTheFirst () {
-		var scene = Custom();
+		var scene = Custom("Dee#4.ogg", "Eve@Fourth@Easy#x.ogg");
 		var line = scene.Do("wait 0");
 		var rows = Enumerable.Range(0, 3).Select(i => Row(scene, i)).ToList();
 		Assert.Equal(new[] { "Ann@First@Easy", "Bo@Second@Hard", "Cy@Third@Normal" }, rows.Select(r => r.customSaveString).Order());
@@ -137,6 +137,7 @@ public class MenuTests {
 	[Theory]
 	[InlineData(null)]
 	[InlineData("notes.txt")]
+	[InlineData("Eve@Fourth@Easy.ogg")]
 	public void CustomModeWithNoSongsOpensAndCancelGoesBack (string file) {
 		var scene = file == null ? Scene() : Scene(file);
 		Assert.Contains("open: Custom |", scene.Do("click CustomMode"));
