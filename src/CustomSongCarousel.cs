@@ -58,8 +58,8 @@ public class CustomSongCarousel : MonoBehaviour {
 					AudioClip clip = www.GetAudioClip(false, true);
 
 					// The clip is opened as a stream, so waiting for Loaded keeps the descriptor
-					// from getting a clip that cannot play yet.
-					while (clip.loadState != AudioDataLoadState.Loaded) 
+					// from getting a clip that cannot play yet; a clip that fails to load ends the wait.
+					while (clip.loadState != AudioDataLoadState.Loaded && clip.loadState != AudioDataLoadState.Failed) 
 						yield return www;
 					clip.name = file.Name;
 					newCustomSongDescriptor.customAudioClip = clip;
@@ -123,7 +123,7 @@ public class CustomSongCarousel : MonoBehaviour {
 		var www = new WWW(songContainer.GetChild(actualSong).GetComponent<SongDescriptor>().customAudioClip.name);
 		AudioClip clip = www.GetAudioClip(false, false);
 
-		while (clip.loadState != AudioDataLoadState.Loaded) 
+		while (clip.loadState != AudioDataLoadState.Loaded && clip.loadState != AudioDataLoadState.Failed) 
 			yield return www;
 		songContainer.GetChild(actualSong).GetComponent<SongDescriptor>().customAudioClip = clip;
 		var levelHolder = Instantiate(songContainer.GetChild(actualSong).GetComponent<SongDescriptor>().songDescriptor);

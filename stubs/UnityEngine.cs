@@ -190,7 +190,7 @@ namespace UnityEngine {
 		public void Render () { framesRendered++; }
 	}
 
-	public enum AudioDataLoadState { Unloaded, Loaded }
+	public enum AudioDataLoadState { Unloaded, Loaded, Failed }
 
 	public class AudioClip : Object {
 		public AudioDataLoadState loadState;
