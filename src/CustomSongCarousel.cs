@@ -112,7 +112,7 @@ public class CustomSongCarousel : MonoBehaviour {
 	/// Mutes and disables the chosen preview, waits 1.5 s for the fade, then reloads the whole file
 	/// without streaming before handing it to a level holder that survives the scene change.
 	/// </summary>
-	System.Collections.IEnumerator LoadDefinitiveSong()
+	IEnumerator LoadDefinitiveSong()
 	{
 		// Disabled at once, so that no input starts a second launch or changes the song during the fade.
 		enabled = false;
@@ -207,7 +207,7 @@ public class CustomSongCarousel : MonoBehaviour {
 
 
 	void FixedUpdate () {
-		songContainer.anchoredPosition = Vector3.Lerp(songContainer.anchoredPosition, new Vector3(0,(actualSong)*192), 0.2f);
+		songContainer.anchoredPosition = Vector3.Lerp(songContainer.anchoredPosition, new Vector3(0,actualSong*192), 0.2f);
 		// The cooldown counts fixed steps, so holding a direction moves one song every ten steps
 		// and not on every step.
 		if(inputCooldown <=0)
